@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,10 @@ public class GameTests
         Assert.Equal("Are you going first?", Prompt(game));
         game.Enter("Y");
         Assert.Equal("What card did you draw?", Prompt(game));
+        using (var log = new StreamReader(new FileStream("Player.log", FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+        {
+            Assert.DoesNotContain("Exception", log.ReadToEnd());
+        }
         Assert.StartsWith("What card did you play?", Prompt(new Game("Y", "01", "11", "-11")));
         Assert.StartsWith("What card did they play?", Prompt(new Game("N", "01", "11", "-11")));
     }
@@ -37,11 +42,12 @@ public class GameTests
         Assert.Equal("2E 4E 4E 4E 4E 2E", Row(game, 5));
         Assert.Equal("1 2 2 2 2 1", Row(game, 4));
         Assert.Equal("1 1 1 1 1 1", Row(game, 3));
-        Assert.Equal("1 1 1 1 1 1", Row(game, 2));
+        Assert.Equal("1 1 1 2 1 1", Row(game, 2));
         Assert.Equal("0 0 0 0 0 0", Row(game, 1));
         Assert.Equal("0P 0P 0P 0P 0P 0P", Row(game, 0));
         game.Enter("n");
         Assert.Equal(36, GameObject.FindGameObjectsWithTag("Indicator").Length);
+        Assert.Equal("1 1 1 2 1 1", Row(game, 2));
     }
 
     [Fact]

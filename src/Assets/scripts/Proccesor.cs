@@ -47,7 +47,6 @@ public class Proccesor : MonoBehaviour
         yield return new WaitWhile(() => { return !(validResponses.Contains(response)); });
         yield return new WaitForSeconds(0.25f);
         calculateProbibitity();
-        occurancesPerSquare[new Vector2(3,2)] = occurancesPerSquare[new Vector2(3, 2)] - 6;
         displayProbibility();
         while (true)
         {
@@ -370,9 +369,9 @@ public class Proccesor : MonoBehaviour
             occurancesPerSquare.Add(vector, 0);
         }
 
+        Vector2 adjustment = new Vector2(0, -1);
         foreach (GameObject piece in pieces)
         {
-            Vector2 adjustment = new Vector2(0, -1);
             foreach (Vector2 card in possibleEnemeyCards)
             {
                 
@@ -387,10 +386,10 @@ public class Proccesor : MonoBehaviour
                 {
                     occurancesPerSquare[finalPosition + adjustment] = occurancesPerSquare[finalPosition + adjustment] + 1;
                 }
-            }{
-                Vector2 hill = ((Vector2)(transform.position));
-                occurancesPerSquare[hill + adjustment] = occurancesPerSquare[hill + adjustment] + 1;
             }
+        }{
+            Vector2 hill = ((Vector2)(transform.position));
+            occurancesPerSquare[hill + adjustment] = occurancesPerSquare[hill + adjustment] + 1;
         }
     }
 
@@ -424,6 +423,9 @@ public class Proccesor : MonoBehaviour
 
     public void Update()
     {
-        Debug.Log(occurancesPerSquare[new Vector2(3, 2)]);
+        if (occurancesPerSquare.ContainsKey(new Vector2(3, 2)))
+        {
+            Debug.Log(occurancesPerSquare[new Vector2(3, 2)]);
+        }
     }
 }
