@@ -122,23 +122,23 @@ public class Proccesor : MonoBehaviour
             {
                 if (chars[1] != negChar[0])
                 {
-                    cardMoved = new Vector2((float)(chars[0] - 48), (float)(chars[1] - 48));
+                    cardMoved = new Vector2(chars[0] - '0', chars[1] - '0');
                 }
                 else
                 {
-                    cardMoved = new Vector2((float)(chars[0] - 48), (float)(-chars[2] + 48));
+                    cardMoved = new Vector2(chars[0] - '0', -chars[2] + '0');
 
                 }
             }else
             {
                 if(chars[2] != negChar[0])
                 {
-                    cardMoved = new Vector2((float)(-chars[1] + 48), (float)(chars[2] - 48));
+                    cardMoved = new Vector2(-chars[1] + '0', chars[2] - '0');
 
                 }
                 else
                 {
-                    cardMoved = new Vector2((float)(-chars[1] + 48), (float)(-chars[3] + 48));
+                    cardMoved = new Vector2(-chars[1] + '0', -chars[3] + '0');
                 }
             }
             cardsInHand.Add(cardMoved);
@@ -154,11 +154,11 @@ public class Proccesor : MonoBehaviour
                 {
                     if (chars[1] != negChar[0])
                     {
-                        cardMoved = new Vector2((float)(chars[0] - 48), (float)(chars[1] - 48));
+                        cardMoved = new Vector2(chars[0] - '0', chars[1] - '0');
                     }
                     else
                     {
-                        cardMoved = new Vector2((float)(chars[0] - 48), (float)(-chars[2] + 48));
+                        cardMoved = new Vector2(chars[0] - '0', -chars[2] + '0');
 
                     }
                 }
@@ -166,12 +166,12 @@ public class Proccesor : MonoBehaviour
                 {
                     if (chars[2] != negChar[0])
                     {
-                        cardMoved = new Vector2((float)(-chars[1] + 48), (float)(chars[2] - 48));
+                        cardMoved = new Vector2(-chars[1] + '0', chars[2] - '0');
 
                     }
                     else
                     {
-                        cardMoved = new Vector2((float)(-chars[1] + 48), (float)(-chars[3] + 48));
+                        cardMoved = new Vector2(-chars[1] + '0', -chars[3] + '0');
                     }
                 }
                 usedCards.Add(cardMoved);
@@ -189,11 +189,11 @@ public class Proccesor : MonoBehaviour
                 {
                     if (chars[1] != negChar[0])
                     {
-                        cardMoved = new Vector2((float)(chars[0] - 48), (float)(chars[1] - 48));
+                        cardMoved = new Vector2(chars[0] - '0', chars[1] - '0');
                     }
                     else
                     {
-                        cardMoved = new Vector2((float)(chars[0] - 48), (float)(-chars[2] + 48));
+                        cardMoved = new Vector2(chars[0] - '0', -chars[2] + '0');
 
                     }
                 }
@@ -201,12 +201,12 @@ public class Proccesor : MonoBehaviour
                 {
                     if (chars[2] != negChar[0])
                     {
-                        cardMoved = new Vector2((float)(-chars[1] + 48), (float)(chars[2] - 48));
+                        cardMoved = new Vector2(-chars[1] + '0', chars[2] - '0');
 
                     }
                     else
                     {
-                        cardMoved = new Vector2((float)(-chars[1] + 48), (float)(-chars[3] + 48));
+                        cardMoved = new Vector2(-chars[1] + '0', -chars[3] + '0');
                     }
                 }
                 usedCards.Add(cardMoved);
