@@ -23,8 +23,8 @@ public class DragNDrop : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             following = false;
-            Vector2 adjustment = new Vector2(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.y));
-            transform.position = adjustment;
+            Vector2 nearestSquare = new Vector2(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.y));
+            transform.position = nearestSquare;
         }
         if (following == true)
         {
