@@ -81,16 +81,16 @@ public class Proccesor : MonoBehaviour
         {
             currentPos.Add(piece, piece.transform.position);
         }
-        int count = 0;
-        int otherCount = 0;
+        int row = 0;
+        int column = 0;
         for(int i = 0; i <= 35; i++)
         {
-            spacePos[i] = new Vector2(otherCount, count);
-            otherCount++;
-            if(otherCount == 6)
+            spacePos[i] = new Vector2(column, row);
+            column++;
+            if(column == 6)
             {
-                otherCount = 0;
-                count++;
+                column = 0;
+                row++;
             }
         }
     }
@@ -376,8 +376,8 @@ public class Proccesor : MonoBehaviour
             {
                 
                 Vector2 vectorAhead = new Vector2(-card.x, -card.y);
-                Vector2 moveHistory = ((Vector2)(piece.transform.position));
-                Vector2 finalPosition = vectorAhead + moveHistory;
+                Vector2 piecePosition = piece.transform.position;
+                Vector2 finalPosition = vectorAhead + piecePosition;
                 if (occurancesPerSquare.ContainsKey(finalPosition))
                 {
                     occurancesPerSquare[finalPosition] = occurancesPerSquare[finalPosition] + 1;
@@ -387,10 +387,9 @@ public class Proccesor : MonoBehaviour
                     occurancesPerSquare[finalPosition + adjustment] = occurancesPerSquare[finalPosition + adjustment] + 1;
                 }
             }
-        }{
-            Vector2 hill = ((Vector2)(transform.position));
-            occurancesPerSquare[hill + adjustment] = occurancesPerSquare[hill + adjustment] + 1;
         }
+        Vector2 hill = transform.position;
+        occurancesPerSquare[hill + adjustment] = occurancesPerSquare[hill + adjustment] + 1;
     }
 
     private void displayProbibility()
@@ -399,11 +398,10 @@ public class Proccesor : MonoBehaviour
         {
             Destroy(obj);
         }
-        foreach (KeyValuePair<Vector2, int> KeyValuePairs in occurancesPerSquare)
+        foreach (KeyValuePair<Vector2, int> square in occurancesPerSquare)
         {
-            int numberIndicator = KeyValuePairs.Value;
-            Text numberIndicatorText = Instantiate(indicator, KeyValuePairs.Key, Quaternion.identity).GetComponentInChildren<Text>();
-            numberIndicatorText.text = numberIndicator.ToString();
+            Text numberIndicatorText = Instantiate(indicator, square.Key, Quaternion.identity).GetComponentInChildren<Text>();
+            numberIndicatorText.text = square.Value.ToString();
         }
     }
 
